@@ -1,0 +1,12 @@
+using System;
+
+
+namespace reconfigurator
+{
+	/// <summary>
+	/// Class CancelException inherited from System.Exception.
+	/// </summary>
+	class CancelException : Exception
+	{
+	}
+}
