@@ -1,0 +1,23 @@
+-- The tables of the panel database that the reconfigurator reads.
+CREATE TABLE IF NOT EXISTS domains (
+	id INT AUTO_INCREMENT PRIMARY KEY,
+	name VARCHAR(255) NOT NULL,
+	htype VARCHAR(16) NOT NULL,
+	sys_user VARCHAR(255) NOT NULL,
+	path VARCHAR(1024) NOT NULL
+);
+
+CREATE TABLE IF NOT EXISTS web_users (
+	id INT AUTO_INCREMENT PRIMARY KEY,
+	dom_id INT NOT NULL,
+	name VARCHAR(255) NOT NULL,
+	sys_user VARCHAR(255) NOT NULL,
+	path VARCHAR(1024) NOT NULL
+);
+
+CREATE TABLE IF NOT EXISTS IP_Addresses (
+	id INT AUTO_INCREMENT PRIMARY KEY,
+	ip_address VARCHAR(39) NOT NULL,
+	mask VARCHAR(15) NOT NULL,
+	iface VARCHAR(255) NOT NULL
+);
