@@ -142,7 +142,7 @@ namespace reconfigurator
 			_value = 0;
 			if(null != _bar)
 			{
-				_bar.Value = 0;
+				_bar.Value = Inverse ? _totalRelative : 0;
 				Application.DoEvents();
 			}
 		}

@@ -139,6 +139,7 @@ namespace reconfigurator
 			string dependencies, string loginName, string password)
 		{
 			IntPtr sc_handle = IntPtr.Zero;
+			IntPtr svc_handle = IntPtr.Zero;
 			try
 			{
 				sc_handle = OpenSCManager(IntPtr.Zero, IntPtr.Zero, SC_MANAGER_ALL_ACCESS);
@@ -149,15 +150,20 @@ namespace reconfigurator
 				}
 
 				// The empty string means the service joins no load-order group.
-				if (CreateService(sc_handle, serviceName, displayName, SERVICE_ALL_ACCESS, SERVICE_WIN32_OWN_PROCESS,
+				svc_handle = CreateService(sc_handle, serviceName, displayName, SERVICE_ALL_ACCESS, SERVICE_WIN32_OWN_PROCESS,
 					SERVICE_AUTO_START, SERVICE_ERROR_NORMAL, binaryFileName, "", IntPtr.Zero,
-					dependencies, loginName, password).ToInt32() == 0)
+					dependencies, loginName, password);
+				if (svc_handle.ToInt32() == 0)
 				{
 					throw new System.ComponentModel.Win32Exception();
 				}
 			}
 			finally
 			{
+				if (svc_handle.ToInt32() != 0)
+				{
+					CloseServiceHandle(svc_handle);
+				}
 				if (sc_handle.ToInt32() != 0)
 				{
 					CloseServiceHandle(sc_handle);
@@ -222,49 +228,67 @@ namespace reconfigurator
 		/// </summary>
 		public static QUERY_SERVICE_CONFIG GetServiceInfo(string serviceName)
 		{
-			IntPtr sc_handle = OpenSCManager(IntPtr.Zero, IntPtr.Zero, SC_MANAGER_ALL_ACCESS);
-
-			if (sc_handle.ToInt32() <= 0)
-			{
-				throw new System.ComponentModel.Win32Exception();
-			}
-
-			IntPtr svc_handle = OpenService(sc_handle, serviceName, SERVICE_QUERY_CONFIG);
-
-			if (svc_handle.ToInt32() <= 0)
-			{
-				throw new System.ComponentModel.Win32Exception();
-			}
-
-			Int32 bytesNeeded;
-
-			QUERY_SERVICE_CONFIG config;
-			config = new QUERY_SERVICE_CONFIG();
-
+			IntPtr sc_handle = IntPtr.Zero;
+			IntPtr svc_handle = IntPtr.Zero;
 			IntPtr buf = IntPtr.Zero;
 
-			if (!QueryServiceConfig(svc_handle, buf, 0, out bytesNeeded))
+			try
 			{
-				if (bytesNeeded == 0)
+				sc_handle = OpenSCManager(IntPtr.Zero, IntPtr.Zero, SC_MANAGER_ALL_ACCESS);
+
+				if (sc_handle.ToInt32() <= 0)
 				{
 					throw new System.ComponentModel.Win32Exception();
 				}
+
+				svc_handle = OpenService(sc_handle, serviceName, SERVICE_QUERY_CONFIG);
+
+				if (svc_handle.ToInt32() <= 0)
+				{
+					throw new System.ComponentModel.Win32Exception();
+				}
+
+				Int32 bytesNeeded;
+
+				QUERY_SERVICE_CONFIG config;
+				config = new QUERY_SERVICE_CONFIG();
+
+				if (!QueryServiceConfig(svc_handle, buf, 0, out bytesNeeded))
+				{
+					if (bytesNeeded == 0)
+					{
+						throw new System.ComponentModel.Win32Exception();
+					}
+				}
+
+				buf = Marshal.AllocHGlobal(bytesNeeded);
+
+				if (!QueryServiceConfig(svc_handle, buf, bytesNeeded, out bytesNeeded))
+				{
+					throw new System.ComponentModel.Win32Exception();
+				}
+
+				// PtrToStructure builds managed strings from the buffer, so freeing the buffer
+				// afterwards leaves config intact.
+				config = (QUERY_SERVICE_CONFIG)Marshal.PtrToStructure(buf, typeof(QUERY_SERVICE_CONFIG));
+
+				return config;
 			}
-
-			buf = Marshal.AllocHGlobal(bytesNeeded);
-
-			if (!QueryServiceConfig(svc_handle, buf, bytesNeeded, out bytesNeeded))
+			finally
 			{
-				throw new System.ComponentModel.Win32Exception();
+				if (buf != IntPtr.Zero)
+				{
+					Marshal.FreeHGlobal(buf);
+				}
+				if (svc_handle.ToInt32() != 0)
+				{
+					CloseServiceHandle(svc_handle);
+				}
+				if (sc_handle.ToInt32() != 0)
+				{
+					CloseServiceHandle(sc_handle);
+				}
 			}
-
-			// PtrToStructure builds managed strings from the buffer, so freeing the buffer
-			// afterwards leaves config intact.
-			config = (QUERY_SERVICE_CONFIG)Marshal.PtrToStructure(buf, typeof(QUERY_SERVICE_CONFIG));
-
-			Marshal.FreeHGlobal(buf);
-
-			return config;
 		}
 	}
 }

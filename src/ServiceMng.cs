@@ -55,12 +55,14 @@ namespace reconfigurator
 					// wait until operation has started
 					for (int i = 0; i < 100 && controller.Status == currentStatus; i++) {
 						Thread.Sleep(100);
+						controller.Refresh();
 						Application.DoEvents();
 					}
 
 					// wait until request is complete
 					for (int i = 0; i < 3000 && controller.Status == (start ? ServiceControllerStatus.StartPending : ServiceControllerStatus.StopPending); i++) {
 						Thread.Sleep(100);
+						controller.Refresh();
 						Application.DoEvents();
 					}
 					// Once the wait above has run, only 5 s more are allowed for the final status.
