@@ -17,16 +17,16 @@ namespace reconfigurator
             map = _map;
             // Both feature flags are read once, here, and the proxy is disposed even if a query
             // throws.
-            MailProviderProxy.MailProviderProxy local_provider_proxy = MailProviderProxy.MailProviderProxy.getMailProvider();
+            MailProviderProxy.MailProviderProxy providerProxy = MailProviderProxy.MailProviderProxy.getMailProvider();
             try
             {
-                bListenOnSingleIp = local_provider_proxy.hasFeature(PSA.mailmng.MailProviderFeature.LISTEN_ON_SINGLE_IP);
-                bIPv6Supported = local_provider_proxy.hasFeature(PSA.mailmng.MailProviderFeature.IPV6);
+                bListenOnSingleIp = providerProxy.hasFeature(PSA.mailmng.MailProviderFeature.LISTEN_ON_SINGLE_IP);
+                bIPv6Supported = providerProxy.hasFeature(PSA.mailmng.MailProviderFeature.IPV6);
             }
             finally
             {
-                if (local_provider_proxy != null)
-                    local_provider_proxy.Dispose();
+                if (providerProxy != null)
+                    providerProxy.Dispose();
             }
         }
 
