@@ -13,7 +13,7 @@ namespace reconfigurator
 
 		public static string[] execUtil(string utilName, string arguments, string inputString, bool b64Bit)
 		{
-			return execUtil(utilName, arguments, inputString, (Hashtable) null, b64Bit);
+			return execUtil(utilName, arguments, inputString, null, b64Bit);
 		}
 
 		/// <summary>
