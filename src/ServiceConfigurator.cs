@@ -250,9 +250,6 @@ namespace reconfigurator
 
 				Int32 bytesNeeded;
 
-				QUERY_SERVICE_CONFIG config;
-				config = new QUERY_SERVICE_CONFIG();
-
 				if (!QueryServiceConfig(svc_handle, buf, 0, out bytesNeeded))
 				{
 					if (bytesNeeded == 0)
@@ -269,10 +266,8 @@ namespace reconfigurator
 				}
 
 				// PtrToStructure builds managed strings from the buffer, so freeing the buffer
-				// afterwards leaves config intact.
-				config = (QUERY_SERVICE_CONFIG)Marshal.PtrToStructure(buf, typeof(QUERY_SERVICE_CONFIG));
-
-				return config;
+				// afterwards leaves the returned config intact.
+				return (QUERY_SERVICE_CONFIG)Marshal.PtrToStructure(buf, typeof(QUERY_SERVICE_CONFIG));
 			}
 			finally
 			{
