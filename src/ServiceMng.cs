@@ -131,26 +131,26 @@ namespace reconfigurator
 			using (RegistryKey keyService = Registry.LocalMachine.OpenSubKey(String.Format(@"SYSTEM\CurrentControlSet\Services\{0}", serviceName)))
 			{
 				if (keyService == null) return "";
-				string s0 = (string) keyService.GetValue("ImagePath");
-				if (s0 == null) return "";
+				string imagePath = (string) keyService.GetValue("ImagePath");
+				if (imagePath == null) return "";
 
-				int i0;
-				if ('"' == s0[0])
+				int index;
+				if ('"' == imagePath[0])
 				{
-					i0 = s0.IndexOf('"', 1);
-					if (i0 > 0)
-						return s0.Substring(1, i0-1);
-					return s0.Substring(1);
+					index = imagePath.IndexOf('"', 1);
+					if (index > 0)
+						return imagePath.Substring(1, index-1);
+					return imagePath.Substring(1);
 				}
 
-				string s=s0;
-				while (!File.Exists(s))
+				string path=imagePath;
+				while (!File.Exists(path))
 				{
-					i0=s.LastIndexOf(' ');
-					if (i0 <= 0) return "";
-					s = s.Substring(0, i0);
+					index=path.LastIndexOf(' ');
+					if (index <= 0) return "";
+					path = path.Substring(0, index);
 				}
-				return s;
+				return path;
 			}
 		}
 		public static void ChangeSeviceImagePath(string serviceName, string imagePath)
