@@ -108,7 +108,7 @@ namespace reconfigurator
 		/// Writes mode as a DWORD to "Start", where 2 is automatic, 3 is manual and 4 is disabled.
 		/// Does nothing if the service key is missing.
 		/// </summary>
-		public static void ChangeSeviceStartMode(string serviceName, int mode)
+		public static void ChangeServiceStartMode(string serviceName, int mode)
 		{
 			using (RegistryKey keyService = Registry.LocalMachine.OpenSubKey(String.Format(@"SYSTEM\CurrentControlSet\Services\{0}", serviceName), true))
 			{
@@ -126,7 +126,7 @@ namespace reconfigurator
 		/// file remains, e.g. C:\Program Files\x\svc.exe -k run becomes C:\Program Files\x\svc.exe.
 		/// It returns "" when nothing matches.
 		/// </summary>
-		public static string SeviceImagePath(string serviceName)
+		public static string ServiceImagePath(string serviceName)
 		{
 			using (RegistryKey keyService = Registry.LocalMachine.OpenSubKey(String.Format(@"SYSTEM\CurrentControlSet\Services\{0}", serviceName)))
 			{
@@ -153,7 +153,7 @@ namespace reconfigurator
 				return path;
 			}
 		}
-		public static void ChangeSeviceImagePath(string serviceName, string imagePath)
+		public static void ChangeServiceImagePath(string serviceName, string imagePath)
 		{
 			using (RegistryKey keyService = Registry.LocalMachine.OpenSubKey(String.Format(@"SYSTEM\CurrentControlSet\Services\{0}", serviceName), true))
 			{

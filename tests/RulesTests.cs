@@ -16,24 +16,24 @@ namespace tests
 		public void ServiceImagePathIsReadFromTheRegistry()
 		{
 			Registry.LocalMachine.DeleteSubKeyTree(ServiceKey, false);
-			Assert.Equal("", ServiceMng.SeviceImagePath(Service));
+			Assert.Equal("", ServiceMng.ServiceImagePath(Service));
 			Registry.LocalMachine.CreateSubKey(ServiceKey).Close();
 			try
 			{
-				ServiceMng.ChangeSeviceImagePath(Service, "\"C:\\Program Files\\x\\svc.exe\" -k run");
-				Assert.Equal("C:\\Program Files\\x\\svc.exe", ServiceMng.SeviceImagePath(Service));
+				ServiceMng.ChangeServiceImagePath(Service, "\"C:\\Program Files\\x\\svc.exe\" -k run");
+				Assert.Equal("C:\\Program Files\\x\\svc.exe", ServiceMng.ServiceImagePath(Service));
 
 				string folder = Path.Combine(Path.GetTempPath(), "zalnotor service");
 				Directory.CreateDirectory(folder);
 				string program = Path.Combine(folder, "svc.exe");
 				File.WriteAllText(program, "");
-				ServiceMng.ChangeSeviceImagePath(Service, program + " -k run");
-				Assert.Equal(program, ServiceMng.SeviceImagePath(Service));
+				ServiceMng.ChangeServiceImagePath(Service, program + " -k run");
+				Assert.Equal(program, ServiceMng.ServiceImagePath(Service));
 
 				File.Delete(program);
-				Assert.Equal("", ServiceMng.SeviceImagePath(Service));
+				Assert.Equal("", ServiceMng.ServiceImagePath(Service));
 
-				ServiceMng.ChangeSeviceStartMode(Service, 4);
+				ServiceMng.ChangeServiceStartMode(Service, 4);
 				using (RegistryKey key = Registry.LocalMachine.OpenSubKey(ServiceKey))
 					Assert.Equal(4, key.GetValue("Start"));
 			}
